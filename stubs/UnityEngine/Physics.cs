@@ -104,7 +104,8 @@ namespace UnityEngine
         }
 
         // Each frame: Enter in the first frame that a trigger overlaps a box, Stay in the later ones,
-        // where one of the two objects has a Rigidbody2D.
+        // where one of the two objects has a Rigidbody2D. The pairs of a step are all told, even
+        // where an earlier message of the step turned one off.
         internal static void Step()
         {
             float dt = Time.deltaTime;
@@ -142,7 +143,7 @@ namespace UnityEngine
         {
             foreach (Component c in to.gameObject.components.ToArray())
             {
-                if (c is MonoBehaviour && to.live && to.enabled && other.live && other.enabled)
+                if (c is MonoBehaviour && !c.destroyed)
                 {
                     Engine.Send(c, message, other);
                 }
