@@ -207,12 +207,6 @@ namespace UnityEngine
             colors[name] = value;
         }
 
-        public Color GetColor(string name)
-        {
-            colors.TryGetValue(name, out Color value);
-            return value;
-        }
-
         internal override Object Copy()
         {
             return new Material(this);

@@ -88,10 +88,6 @@ namespace UnityEngine
 
         public Transform transform { get; private set; }
 
-        public GameObject() : this("New Game Object")
-        {
-        }
-
         public GameObject(string name, params Type[] components)
         {
             this.name = name;
@@ -291,11 +287,6 @@ namespace UnityEngine
                     Engine.EnabledChanged(this);
                 }
             }
-        }
-
-        public bool isActiveAndEnabled
-        {
-            get { return isEnabled && go.activeInHierarchy; }
         }
     }
 

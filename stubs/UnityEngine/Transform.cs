@@ -17,7 +17,6 @@ namespace UnityEngine
         public Transform parent
         {
             get { return parentTransform; }
-            set { SetParent(value); }
         }
 
         public Transform root
@@ -130,12 +129,6 @@ namespace UnityEngine
         {
             get { return Quaternion.Euler(0, 0, WorldAngle); }
             set { WorldAngle = value.eulerAngles.z; }
-        }
-
-        public Quaternion localRotation
-        {
-            get { return Quaternion.Euler(0, 0, localAngle); }
-            set { localAngle = value.eulerAngles.z; }
         }
 
         public Vector3 right
