@@ -19,6 +19,7 @@ public static class Host
 
     public static void Main()
     {
+        Engine.Reset(Environment.TickCount);
         Boot();
         string line;
         while (!Engine.QuitRequested && (line = Console.ReadLine()) != null)
