@@ -228,7 +228,7 @@ namespace UnityEngine
             }
             foreach (Routine r in routines.ToArray())
             {
-                if (r.wait is WaitForSeconds ? Time.time >= r.until : r.wait is WaitForSecondsRealtime ? realTime >= r.until : !(r.wait is WaitForEndOfFrame) && frame > r.frame)
+                if (Due(r))
                 {
                     Step(r);
                 }
@@ -275,6 +275,20 @@ namespace UnityEngine
             routines.Add(r);
             Step(r);
             return new Coroutine();
+        }
+
+        // In game time, in real time, or in a later frame; a WaitForEndOfFrame waits for the frame's end.
+        static bool Due(Routine r)
+        {
+            if (r.wait is WaitForSeconds)
+            {
+                return Time.time >= r.until;
+            }
+            if (r.wait is WaitForSecondsRealtime)
+            {
+                return realTime >= r.until;
+            }
+            return !(r.wait is WaitForEndOfFrame) && frame > r.frame;
         }
 
         static void Step(Routine r)
