@@ -241,7 +241,7 @@ public static class Host
                 return "button not interactable";
             case Behaviour behaviour when !behaviour.enabled:
                 return behaviour.GetType().Name + " off";
-            case Transform transform when transform.localScale.ToString() != Vector3.one.ToString():
+            case Transform transform when transform.localScale.x != 1 || transform.localScale.y != 1 || transform.localScale.z != 1:
                 return "scale " + transform.localScale;
         }
         return null;

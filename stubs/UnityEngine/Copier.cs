@@ -55,7 +55,6 @@ namespace UnityEngine
             copy.tag = source.tag;
             copy.layer = source.layer;
             copy.active = source.active;
-            copy.isAsset = false;
             Transform from = source.transform;
             Transform to = copy.transform;
             to.localPos = from.localPos;
