@@ -9,7 +9,7 @@ using UnityEngine.UI;
 
 /// <summary>
 /// The start: does the engine's part for the game's scripts. It registers the scenes, loads
-/// MenuScene, then runs frames of 1/60 s driven by typed commands (see ../shared/host.md).
+/// MenuScene, then runs frames of 1/60 s driven by typed commands (see README.md).
 /// </summary>
 public static class Host
 {

@@ -7,8 +7,8 @@ using UnityEngine.Audio;
 using UnityEngine.UI;
 
 /// <summary>
-/// Builds, in code, what each scene, prefab and resource holds for the scripts to run, as
-/// ../shared/host.md lists it; Unity's scene files can't be had here. Art is a blank placeholder.
+/// Builds, in code, what each scene, prefab and resource holds for the scripts to run; Unity's
+/// scene files can't be had here. Art is a blank placeholder.
 /// Private [SerializeField] fields are set by reflection, as Unity's loader sets them.
 /// </summary>
 public static class Scenes
