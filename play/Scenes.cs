@@ -103,9 +103,9 @@ public static class Scenes
         return box;
     }
 
-    static void MakeCamera(params Type[] extra)
+    static void MakeCamera(Transform parent, params Type[] extra)
     {
-        GameObject camera = Make("Main Camera");
+        GameObject camera = Make("Main Camera", parent);
         camera.tag = "MainCamera";
         camera.transform.position = new Vector3(0, 0, -10);
         camera.AddComponent<Camera>();
@@ -167,7 +167,7 @@ public static class Scenes
     static void BuildMenuScene()
     {
         BuildPersistent();
-        MakeCamera();
+        MakeCamera(null);
 
         GameObject menu = Make("Menu", null, true);
         GUI gui = menu.AddComponent<GUI>();
@@ -231,7 +231,7 @@ public static class Scenes
 
     static void BuildPlayerSelectScene()
     {
-        MakeCamera();
+        MakeCamera(null);
         GameObject canvas = Make("Canvas", null, true);
         canvas.AddComponent<CanvasResizer>().IsCanvas = true;
         LoadLevel load = canvas.AddComponent<LoadLevel>();
@@ -255,7 +255,9 @@ public static class Scenes
 
     static void BuildGameScene()
     {
-        MakeCamera(typeof(CameraShake));
+        GameObject rig = Make("Camera Rig");
+        rig.transform.position = new Vector3(0, 0, -10);
+        MakeCamera(rig.transform, typeof(CameraShake));
 
         GameObject board = Make("Board");
         PlayerLoader loader = board.AddComponent<PlayerLoader>();

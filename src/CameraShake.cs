@@ -33,7 +33,8 @@ public class CameraShake : MonoBehaviour
             yield return null;
         }
 
-        // The camera returns to where it rested before the shake.
-        transform.localPosition = originalPos;
+        // The camera returns to zero rather than originalPos, so the shake assumes a zero local
+        // rest position.
+        transform.localPosition = Vector3.zero;
     }
 }

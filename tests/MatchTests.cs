@@ -139,10 +139,10 @@ public class MatchTests : GameTest
         ParticleSystem death = Get<ParticleSystem>("Particles/Death_(1)");
         Assert.True(death.isPlaying);
         Assert.Equal(killed, death.main.startColor);
-        Assert.NotEqual(new Vector3(0, 0, -10).ToString(), Position("Main Camera").ToString());
+        Assert.NotEqual(new Vector3(0, 0, -10).ToString(), Position("Camera Rig/Main Camera").ToString());
         Assert.Equal("Kills: 1", CardText(1, "Kills"));
         Run("wait 0.5");
-        Assert.Equal(new Vector3(0, 0, -10).ToString(), Position("Main Camera").ToString());
+        Assert.Equal(new Vector3(0, 0, -10).ToString(), Position("Camera Rig/Main Camera").ToString());
         Assert.True(At("Player 1").activeSelf);
     }
 
@@ -231,7 +231,9 @@ public class MatchTests : GameTest
         Assert.False(At("Player 1").activeSelf);
         Assert.False(At("Player 2").activeSelf);
         Assert.Equal(0.3f, Time.timeScale);
-        Run("wait 2.1");
+        Run("wait 1.7");
+        Assert.Equal(new Vector3(0, 0, -10).ToString(), Position("Camera Rig/Main Camera").ToString());
+        Run("wait 0.4");
         Assert.True(At("Player 1").activeSelf);
         Assert.Equal("Wins: 0", CardText(1, "Wins"));
         Assert.Equal("Wins: 0", CardText(2, "Wins"));
