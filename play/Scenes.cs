@@ -94,6 +94,16 @@ public static class Scenes
         return system;
     }
 
+    // A burst of 1 s that turns its object off when it ends.
+    static GameObject Burst(ParticleSystem system)
+    {
+        ParticleSystem.MainModule main = system.main;
+        main.duration = 1;
+        main.loop = false;
+        main.stopAction = ParticleSystemStopAction.Disable;
+        return system.gameObject;
+    }
+
     static BoxCollider2D Box(GameObject go, float width, float height, int layer, bool trigger = false)
     {
         BoxCollider2D box = go.AddComponent<BoxCollider2D>();
@@ -329,10 +339,10 @@ public static class Scenes
         GameObject particles = Make("Particles");
         ParticleController particleController = particles.AddComponent<ParticleController>();
         particles.AddComponent<ParticleColorer>();
-        particleController.DeathParticle = Engine.BuildAsset(() => Particle("DeathParticle", true, false).gameObject);
+        particleController.DeathParticle = Engine.BuildAsset(() => Burst(Particle("DeathParticle", true, false)));
         particleController.Shrapnel = Engine.BuildAsset(BuildShrapnel);
         particleController.PowerupPickupParticle = Engine.BuildAsset(() => Particle("PowerupPickupParticle", false).gameObject);
-        particleController.SpeedlineParticle = Engine.BuildAsset(() => Particle("SpeedlineParticle", true).gameObject);
+        particleController.SpeedlineParticle = Engine.BuildAsset(() => Burst(Particle("SpeedlineParticle", true)));
         particleController.LaserParticles = Engine.BuildAsset(() => new[] { Particle("LaserStart", true).gameObject, Particle("LaserMiddle", true).gameObject, Particle("LaserEnd", true).gameObject });
 
         PowerupSpawner spawner = Make("Powerups").AddComponent<PowerupSpawner>();

@@ -219,6 +219,15 @@ public class MatchTests : GameTest
         Assert.False(At("ScoreCards/ScoreCard (1)").activeSelf);
         Assert.True(At("Player 2").activeSelf);
         Assert.Equal("StartAnimation", Get<Animator>("ReadyBrawl/Ready").lastState);
+
+        Run("wait 1.6");
+        Place("Player 1", 0, 3, 0);
+        Place("Player 2", -4, 3, 90);
+        Run("down a", "wait 0.3");
+        Assert.False(At("Player 2").activeSelf);
+        Assert.True(Get<ParticleSystem>("Particles/Death_(1)").isPlaying);
+        Assert.Equal(2.5f, Position("Particles/Death_(1)").y, 2);
+        Assert.True(Get<ParticleSystem>("Particles/Speedline_(1)").isPlaying);
     }
 
     [Fact]

@@ -240,6 +240,10 @@ namespace UnityEngine
                     Call(p.owner, p.name);
                 }
             }
+            foreach (ParticleSystem system in Live<ParticleSystem>())
+            {
+                system.Run();
+            }
             foreach (Routine r in routines.ToArray())
             {
                 if (r.wait is WaitForEndOfFrame)

@@ -1,6 +1,7 @@
 // Stand-in for Unity's audio, particles, animators, renderers, lights, cameras and canvases (no
 // Unity here). Nothing is drawn and no sound is made: each keeps the values that the scripts give
-// it, so that the host can show them.
+// it, so that the host can show them. A particle system that doesn't loop stops by itself when its
+// duration has passed in game time; one whose stop action is Disable turns its object off as it stops.
 using System.Collections.Generic;
 
 namespace UnityEngine.Audio
@@ -61,10 +62,20 @@ namespace UnityEngine
         StopEmitting,
     }
 
+    public enum ParticleSystemStopAction
+    {
+        None,
+        Disable,
+    }
+
     public class ParticleSystem : Component
     {
         bool playing;
+        float playedAt;
         internal bool playsOnAwake;
+        internal float duration = 5;
+        internal bool loop = true;
+        internal ParticleSystemStopAction stopAction;
         internal Color startColor = Color.white;
         internal Gradient colorOverLifetimeColor;
 
@@ -76,23 +87,37 @@ namespace UnityEngine
         public void Play()
         {
             playing = true;
+            playedAt = Time.time;
         }
 
         public void Stop()
         {
             playing = false;
+            if (stopAction == ParticleSystemStopAction.Disable)
+            {
+                gameObject.SetActive(false);
+            }
         }
 
         public void Stop(bool withChildren, ParticleSystemStopBehavior stopBehavior)
         {
-            playing = false;
+            Stop();
+        }
+
+        // Called each frame: a system that doesn't loop stops once its duration has passed in game time.
+        internal void Run()
+        {
+            if (playing && !loop && Time.time >= playedAt + duration)
+            {
+                Stop();
+            }
         }
 
         internal override void Activated()
         {
             if (playsOnAwake)
             {
-                playing = true;
+                Play();
             }
         }
 
@@ -125,6 +150,24 @@ namespace UnityEngine
             {
                 get { return system.playsOnAwake; }
                 set { system.playsOnAwake = value; }
+            }
+
+            public float duration
+            {
+                get { return system.duration; }
+                set { system.duration = value; }
+            }
+
+            public bool loop
+            {
+                get { return system.loop; }
+                set { system.loop = value; }
+            }
+
+            public ParticleSystemStopAction stopAction
+            {
+                get { return system.stopAction; }
+                set { system.stopAction = value; }
             }
         }
 
