@@ -72,7 +72,7 @@ public class MatchTests : GameTest
     {
         ToMatch();
         Place("Player 1", 0, 0, 0);
-        Place("Player 2", 0, 4, 0);
+        Place("Player 2", -6, 4, 0);
         Run("down a", "wait 0.5");
         Assert.True(Position("Player 1").x > 0.5f);
         Assert.Equal(0, Position("Player 1").y, 3);
@@ -82,6 +82,9 @@ public class MatchTests : GameTest
         Assert.Equal(new Vector2(0, -1), At("Player 1").GetComponent<PlayerInput>().CurrentDirection);
         Assert.False(At("Player 1/Laser/Laser Beam").activeSelf);
         Assert.Equal("Button Mashes: 1", Get<TextMeshProUGUI>("Settings/BackToSettings/Stats/Mashes").text);
+
+        Run("down a", "wait 3");
+        Assert.Equal(-4.5f, Position("Player 1").y, 3);
     }
 
     [Fact]

@@ -1,6 +1,6 @@
 // Stand-in for Unity's 2D physics (no Unity here): bodies that move by their velocity and slow by
-// their drag, boxes that follow their object, raycasts against boxes by layer, and trigger Enter
-// and Stay messages. No collision response.
+// their drag and are pushed out of the solid boxes they run into, boxes that follow their object,
+// raycasts against boxes by layer, and trigger Enter and Stay messages.
 using System;
 using System.Collections.Generic;
 
@@ -103,9 +103,10 @@ namespace UnityEngine
             return nearest;
         }
 
-        // Each frame: Enter in the first frame that a trigger overlaps a box, Stay in the later ones,
-        // where one of the two objects has a Rigidbody2D. The pairs of a step are all told, even
-        // where an earlier message of the step turned one off.
+        // Each frame: the bodies move, then leave the solid boxes they overlap; then Enter in the
+        // first frame that a trigger overlaps a box, Stay in the later ones, where one of the two
+        // objects has a Rigidbody2D. The pairs of a step are all told, even where an earlier
+        // message of the step turned one off.
         internal static void Step()
         {
             float dt = Time.deltaTime;
@@ -115,6 +116,14 @@ namespace UnityEngine
                 body.transform.position += (Vector3)(body.velocity * dt);
             }
             List<BoxCollider2D> boxes = Boxes();
+            List<BoxCollider2D> solids = boxes.FindAll(b => !b.isTrigger);
+            for (int i = 0; i < solids.Count; i++)
+            {
+                for (int j = i + 1; j < solids.Count; j++)
+                {
+                    Separate(solids[i], solids[j]);
+                }
+            }
             List<(BoxCollider2D, BoxCollider2D)> now = new List<(BoxCollider2D, BoxCollider2D)>();
             for (int i = 0; i < boxes.Count; i++)
             {
@@ -150,17 +159,55 @@ namespace UnityEngine
             }
         }
 
+        // Pushes the bodies of two overlapping solid boxes apart the shortest way, half each where
+        // both have one, and takes from each body the part of its velocity that goes into the other.
+        static void Separate(BoxCollider2D a, BoxCollider2D b)
+        {
+            Rigidbody2D bodyA = a.GetComponent<Rigidbody2D>();
+            Rigidbody2D bodyB = b.GetComponent<Rigidbody2D>();
+            if (a.gameObject == b.gameObject || (bodyA == null && bodyB == null) || !Overlap(a, b, out Vector2 normal, out float depth))
+            {
+                return;
+            }
+            float share = bodyA != null && bodyB != null ? depth / 2 : depth;
+            if (bodyA != null)
+            {
+                bodyA.transform.position += (Vector3)(normal * share);
+                bodyA.velocity -= normal * Math.Min(0, Vector2.Dot(bodyA.velocity, normal));
+            }
+            if (bodyB != null)
+            {
+                bodyB.transform.position -= (Vector3)(normal * share);
+                bodyB.velocity -= normal * Math.Max(0, Vector2.Dot(bodyB.velocity, normal));
+            }
+        }
+
         static bool Overlap(BoxCollider2D a, BoxCollider2D b)
+        {
+            return Overlap(a, b, out _, out _);
+        }
+
+        // The separating-axis test; normal is the axis of least overlap, pointing from b to a, and
+        // depth that overlap.
+        static bool Overlap(BoxCollider2D a, BoxCollider2D b, out Vector2 normal, out float depth)
         {
             a.Box(out Vector2 ca, out Vector2 ax, out Vector2 ay, out Vector2 ha);
             b.Box(out Vector2 cb, out Vector2 bx, out Vector2 by, out Vector2 hb);
+            normal = Vector2.zero;
+            depth = float.PositiveInfinity;
             foreach (Vector2 axis in new[] { ax, ay, bx, by })
             {
                 float ra = ha.x * Math.Abs(Vector2.Dot(ax, axis)) + ha.y * Math.Abs(Vector2.Dot(ay, axis));
                 float rb = hb.x * Math.Abs(Vector2.Dot(bx, axis)) + hb.y * Math.Abs(Vector2.Dot(by, axis));
-                if (Math.Abs(Vector2.Dot(cb - ca, axis)) > ra + rb)
+                float apart = Vector2.Dot(cb - ca, axis);
+                if (Math.Abs(apart) > ra + rb)
                 {
                     return false;
+                }
+                if (ra + rb - Math.Abs(apart) < depth)
+                {
+                    depth = ra + rb - Math.Abs(apart);
+                    normal = apart > 0 ? -axis : axis;
                 }
             }
             return true;
