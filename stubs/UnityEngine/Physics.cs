@@ -165,7 +165,7 @@ namespace UnityEngine
         {
             Rigidbody2D bodyA = a.GetComponent<Rigidbody2D>();
             Rigidbody2D bodyB = b.GetComponent<Rigidbody2D>();
-            if (a.gameObject == b.gameObject || (bodyA == null && bodyB == null) || !Overlap(a, b, out Vector2 normal, out float depth))
+            if ((bodyA == null && bodyB == null) || !Overlap(a, b, out Vector2 normal, out float depth))
             {
                 return;
             }
@@ -200,13 +200,14 @@ namespace UnityEngine
                 float ra = ha.x * Math.Abs(Vector2.Dot(ax, axis)) + ha.y * Math.Abs(Vector2.Dot(ay, axis));
                 float rb = hb.x * Math.Abs(Vector2.Dot(bx, axis)) + hb.y * Math.Abs(Vector2.Dot(by, axis));
                 float apart = Vector2.Dot(cb - ca, axis);
-                if (Math.Abs(apart) > ra + rb)
+                float overlap = ra + rb - Math.Abs(apart);
+                if (overlap < 0)
                 {
                     return false;
                 }
-                if (ra + rb - Math.Abs(apart) < depth)
+                if (overlap < depth)
                 {
-                    depth = ra + rb - Math.Abs(apart);
+                    depth = overlap;
                     normal = apart > 0 ? -axis : axis;
                 }
             }
