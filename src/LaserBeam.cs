@@ -152,13 +152,13 @@ public class LaserBeam
         // Casts 30 units against layer mask 1 only.
         RaycastHit2D hitInfo = Physics2D.Raycast(pos, dir, 30, 1);
 
-        // A new non-wall hit reflects; a wall or no hit ends the beam.
-        if (hitInfo && !MirrorsAlreadyTouched.Contains(hitInfo.collider.gameObject) && !hitInfo.collider.CompareTag("Wall"))
+        // A new non-wall hit reflects while a reflection is left; anything else ends the beam.
+        if (hitInfo && maxReflections > 0 && !MirrorsAlreadyTouched.Contains(hitInfo.collider.gameObject) && !hitInfo.collider.CompareTag("Wall"))
         {
           
             CheckHit(hitInfo, dir, hitInfo.point);
         }
-        else if ((hitInfo && hitInfo.collider.CompareTag("Wall")) || !hitInfo)
+        else
         {
 
             Vector2 endPos = hitInfo.point;
@@ -243,6 +243,7 @@ public class LaserBeam
         {
             collider.enabled = false;
             TouchedCollidersToReenable.Add(collider);
+            MirrorsAlreadyTouched.Add(collider.gameObject);
             AddReflection(pos, newDir);
         }
         else

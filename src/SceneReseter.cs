@@ -39,7 +39,7 @@ public class SceneReseter : MonoBehaviour
             AudioController.Instance.PlaySound(Sounds.PlayerWin);
             IncreaseWins(playersAlive.First());
             StopCoroutine("ResetBoardSoon");
-            StartCoroutine(ResetBoardSoon(playersAlive.First()));
+            StartCoroutine("ResetBoardSoon", playersAlive.First());
         }
         if (playersAlive.Count() == 0)
         {

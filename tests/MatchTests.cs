@@ -120,6 +120,19 @@ public class MatchTests : GameTest
         Assert.True(hum.volume < 1);
         Run("wait 0.2");
         Assert.False(hum.isPlaying);
+
+        // Four mirrors send the beam round and back onto the first: it ends there.
+        Place("Player 1", 0, 0, 0);
+        Vector3[] loop = { new Vector3(-3, 0.3f, 0), new Vector3(-2.9f, -3, 0), new Vector3(3, -2.9f, 0), new Vector3(2.9f, 1, 0) };
+        for (int i = 0; i < loop.Length; i++)
+        {
+            At($"Mirror ({i + 1})").SetActive(true);
+            At($"Mirror ({i + 1})").transform.position = loop[i];
+        }
+        Run("down a", "wait 0.05");
+        Assert.Equal(0.6f, Segment("Player 1/Laser", 4).GetPosition(1).y, 2);
+        Assert.True(At("Particles/LaserEnd(Clone)").activeSelf);
+        Assert.Equal(new Vector2(-2.59f, 0.6f).ToString(), ((Vector2)Position("Particles/LaserEnd(Clone)")).ToString());
     }
 
     [Fact]

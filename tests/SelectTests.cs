@@ -101,6 +101,13 @@ public class SelectTests : GameTest
         Run("click Canvas/Stretch/Players/PlayerSelect (1)/Key", "down Escape", "wait 0.02");
         Assert.Equal(KeyCode.Mouse3, press.keyCode);
         Assert.False(press.enabled);
+
+        // With Shift held, a letter key types its upper-case letter.
+        Run("down LeftShift", "wait 0.02", "click Canvas/Stretch/Players/PlayerSelect (1)/Key");
+        Engine.Type('Q');
+        Run("wait 0.02");
+        Assert.Equal(KeyCode.Q, press.keyCode);
+        Assert.Equal("q", KeyLabel(1));
     }
 
     [Fact]

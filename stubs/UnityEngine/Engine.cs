@@ -360,13 +360,13 @@ namespace UnityEngine
             }
         }
 
-        internal static object Call(MonoBehaviour owner, string name)
+        internal static object Call(MonoBehaviour owner, string name, params object[] args)
         {
             if (Method(owner.GetType(), name) == null)
             {
                 throw new MissingMethodException(owner.GetType().Name, name);
             }
-            return Send(owner, name);
+            return Send(owner, name, args);
         }
 
         static void Error(Exception e)

@@ -304,6 +304,11 @@ namespace UnityEngine
             return Engine.StartRoutine(this, (IEnumerator)Engine.Call(this, methodName), methodName);
         }
 
+        public Coroutine StartCoroutine(string methodName, object value)
+        {
+            return Engine.StartRoutine(this, (IEnumerator)Engine.Call(this, methodName, value), methodName);
+        }
+
         public void StopCoroutine(string methodName)
         {
             Engine.routines.RemoveAll(r => r.owner == (object)this && r.name == methodName);
