@@ -81,7 +81,7 @@ public class PlayerImageController : MonoBehaviour
     /// Each material is cloned first so the emission tint affects only this player's ship, not the
     /// shared assets. The default intensity scales the colour to two thirds.
     /// </summary>
-    public void SetMaterialEmmision(Color color, float intensity = 0.66666666666f)
+    public void SetMaterialEmission(Color color, float intensity = 0.66666666666f)
     {
         color *= intensity;
         // Calling this method again clones the earlier clones.

@@ -32,7 +32,7 @@ public class PlayerInput : PlayerMove
         // This expects the visual child layout: sprite at 0, particle system at 1, light at 2.
         Transform VisualChild = transform.GetChild(0);
         VisualChild.GetChild(0).GetComponent<SpriteRenderer>().color = co;
-        VisualChild.GetComponent<PlayerImageController>().SetMaterialEmmision(co, 2f / 3f);
+        VisualChild.GetComponent<PlayerImageController>().SetMaterialEmission(co, 2f / 3f);
         ParticleSystem.MainModule PM = VisualChild.GetChild(1).GetComponent<ParticleSystem>().main;
         PM.startColor = co;
         VisualChild.GetChild(2).GetComponent<Light>().color = co;

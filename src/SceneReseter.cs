@@ -51,8 +51,8 @@ public class SceneReseter : MonoBehaviour
 
     void IncreaseWins(GameObject activePlayer)
     {
-        Color PlayerIdentidier = activePlayer.transform.GetChild(1).GetComponent<ShootLaser>().color;
-        ScoreCardController.Instance.IncreaseWins(PlayerIdentidier);
+        Color PlayerIdentifier = activePlayer.transform.GetChild(1).GetComponent<ShootLaser>().color;
+        ScoreCardController.Instance.IncreaseWins(PlayerIdentifier);
 
     }
 
