@@ -11,7 +11,7 @@ public class LaserBeam
     public GameObject[] PlayerKiller = new GameObject[10];
     public BoxCollider2D[] PlayerKillerCollider = new BoxCollider2D[10];
     LineRenderer[] Laser = new LineRenderer[10];
-    List<List<Vector2>> LaserIndices = new List<List<Vector2>>();
+    List<List<Vector2>> LaserPoints = new List<List<Vector2>>();
     List<GameObject> MirrorsAlreadyTouched = new List<GameObject>();
     List<BoxCollider2D> TouchedCollidersToReenable = new List<BoxCollider2D>();
 
@@ -50,12 +50,12 @@ public class LaserBeam
         CurrentMaterial = material;
         CurrentWidth = Width;
         CurrentColor = color;
-        LaserIndices = new List<List<Vector2>>();
+        LaserPoints = new List<List<Vector2>>();
 
         for (int i = 0; i < 10; i++)
         {
 
-            LaserIndices.Add(new List<Vector2>());
+            LaserPoints.Add(new List<Vector2>());
         }
         LaserObj[0] = new GameObject("Laser Beam");
         LaserObj[0].transform.SetParent(this.shootLaser.transform);
@@ -117,7 +117,7 @@ public class LaserBeam
         MirrorsAlreadyTouched.Clear();
         for (int j = 0; j < 10; j++)
         {
-            LaserIndices[j].Clear();
+            LaserPoints[j].Clear();
         }
         maxReflections = 10;
         ID = 0;
@@ -145,7 +145,7 @@ public class LaserBeam
         SetParticleActive(ID, true);
         ParticlesUsed.Add(ID);
 
-        LaserIndices[ID].Add(pos);
+        LaserPoints[ID].Add(pos);
 
         Ray ray = new Ray(pos, dir);
 
@@ -175,7 +175,7 @@ public class LaserBeam
 
             }
 
-            LaserIndices[ID].Add(endPos);
+            LaserPoints[ID].Add(endPos);
 
             // The end particle's index follows all middle ones, which is how Set/MoveParticle map
             // it to EndParticleEffect.
@@ -228,7 +228,7 @@ public class LaserBeam
 
         // Extends the segment half a beam width past the hit point so it overlaps the mirror. For
         // example, width 0.2 adds 0.1.
-        LaserIndices[ID].Add(pos + direction.normalized * CurrentWidth / 2);
+        LaserPoints[ID].Add(pos + direction.normalized * CurrentWidth / 2);
 
         UpdateLineRenderer();
 
@@ -323,7 +323,7 @@ public class LaserBeam
     /// </summary>
     void UpdateLineRenderer()
     {
-        Vector2 Dist = LaserIndices[ID][1] - LaserIndices[ID][0];
+        Vector2 Dist = LaserPoints[ID][1] - LaserPoints[ID][0];
 
 
 
@@ -338,7 +338,7 @@ public class LaserBeam
 
         PlayerKillerCollider[ID].size = BoxSize / 2;
 
-        Vector2 Position = Vector2.Lerp(LaserIndices[ID][0], LaserIndices[ID][1], 0.5f);
+        Vector2 Position = Vector2.Lerp(LaserPoints[ID][0], LaserPoints[ID][1], 0.5f);
 
         PlayerKiller[ID].transform.parent.position = Position;
 
@@ -348,8 +348,8 @@ public class LaserBeam
 
         Laser[ID].positionCount = 2;
         // Points are pushed one unit along z.
-        Laser[ID].SetPosition(0, (Vector3)LaserIndices[ID][0] + Vector3.forward);
-        Laser[ID].SetPosition(1, (Vector3)LaserIndices[ID][1] + Vector3.forward);
+        Laser[ID].SetPosition(0, (Vector3)LaserPoints[ID][0] + Vector3.forward);
+        Laser[ID].SetPosition(1, (Vector3)LaserPoints[ID][1] + Vector3.forward);
 
 
     }

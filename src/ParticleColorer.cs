@@ -61,13 +61,13 @@ public class ParticleColorer : MonoBehaviour
         // This assumes the shrapnel object has at least four children with SpriteRenderers.
         for (int j = 0; j < 4; j++)
         {
-            SpriteRenderer mat = shrapnel.transform.GetChild(j).GetComponent<SpriteRenderer>();
+            SpriteRenderer shrapnelRenderer = shrapnel.transform.GetChild(j).GetComponent<SpriteRenderer>();
             // The material is cloned so setting emission affects only this color's shrapnel, not a
             // shared asset.
-            mat.material = Instantiate(mat.material);
+            shrapnelRenderer.material = Instantiate(shrapnelRenderer.material);
             // A factor above 1 pushes the emission into HDR range for a brighter glow.
             float HDRScale = 1.2f;
-            mat.material.SetColor("_EmissionColor", color * HDRScale);
+            shrapnelRenderer.material.SetColor("_EmissionColor", color * HDRScale);
         }
     }
     public void CreatePowerupPickupParticleAndAddToList(int i, GameObject PowerupPickupParticle, Queue<ParticleSystem> powerupPickupParticlePool)

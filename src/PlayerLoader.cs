@@ -152,10 +152,10 @@ public class PlayerLoader : MonoBehaviour
     public Vector2 GridToWorld(Vector2Int GridPosition)
     {
         // The board spans ±8.89 by ±5 world units at 16:9.
-        Vector2 BoardCenter = new Vector2(8 * 10f / 9f, 5);
+        Vector2 HalfBoardSize = new Vector2(8 * 10f / 9f, 5);
         // This centers the cells: x=0 gives -7.78, and x=7 gives 7.78, in steps of 2.22.
-        float x = 2 * BoardCenter.x * GridPosition.x / GridSize.x - BoardCenter.x * (GridSize.x - 1) / GridSize.x;
-        float y = 2 * BoardCenter.y * GridPosition.y / GridSize.y - BoardCenter.y * (GridSize.y - 1) / GridSize.y;
+        float x = 2 * HalfBoardSize.x * GridPosition.x / GridSize.x - HalfBoardSize.x * (GridSize.x - 1) / GridSize.x;
+        float y = 2 * HalfBoardSize.y * GridPosition.y / GridSize.y - HalfBoardSize.y * (GridSize.y - 1) / GridSize.y;
         // Horizontal positions scale with the aspect ratio relative to 16:9, so they shrink on a
         // 4:3 screen by 0.75.
         float ratio = Screen.width * 9f / (Screen.height * 16f);

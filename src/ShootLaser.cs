@@ -20,7 +20,7 @@ public class ShootLaser : MonoBehaviour {
 	public Color color;
 	public float Width;
 	LaserBeam beam;
-	CameraShake CS;
+	CameraShake cameraShake;
 	GameObject LaserContainer;
 	public float ShieldActiveUntil;
 	const float ShootDelayTime = 0.15f;
@@ -29,7 +29,7 @@ public class ShootLaser : MonoBehaviour {
 	const string stopShieldBlockSound = "StopShieldBlockSound";
 
 	void Awake() {
-		CS = Camera.main.GetComponent<CameraShake>();
+		cameraShake = Camera.main.GetComponent<CameraShake>();
 		LaserContainer = GameObject.FindGameObjectWithTag("LaserContainer");
 	}
 
@@ -89,8 +89,8 @@ public class ShootLaser : MonoBehaviour {
 		// A shield counts only while Time.time is strictly past nothing: at exactly
 		// ShieldActiveUntil the hit is still blocked.
 		if (Time.time > ShieldActiveUntil) {
-			if (CS != null) {
-				CS.Shake(0.5f, 5.0f);
+			if (cameraShake != null) {
+				cameraShake.Shake(0.5f, 5.0f);
 			}			
 			StopLaser();
 			AudioController.Instance.PlaySound(Sounds.PlayerDeath);
