@@ -64,7 +64,7 @@ public class CheckForButtonPress : MonoBehaviour
                 {
                     // Mouse button i maps to KeyCode.Mouse0 + i. Buttons 3 to 6 get their label
                     // here; OnDisable then leaves it, because the text is no longer dashes.
-                    keyCode = (KeyCode)(i + 323);
+                    keyCode = KeyCode.Mouse0 + i;
                     if (i > 2)
                     {
                         text.text = string.Format("Mouse{0}", i);

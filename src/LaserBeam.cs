@@ -305,7 +305,7 @@ public class LaserBeam
             }
         }
 
-        float ang = Mathf.Atan(dir.y / dir.x) * 180 / Mathf.PI + 180;
+        float ang = Mathf.Atan(dir.y / dir.x) * Mathf.Rad2Deg + 180;
 
         if (dir.x < 0)
         {
