@@ -26,7 +26,7 @@ public class AddPlayer : MonoBehaviour
         // The player count stays between 2 and 10. Adds past 10 and removals at 2 are ignored.
         if (CurrentNumberOfPlayers < 10 || !Add)
         {
-            if (CurrentNumberOfPlayers > 2 | Add)
+            if (CurrentNumberOfPlayers > 2 || Add)
             {
                 if (Add)
                 {

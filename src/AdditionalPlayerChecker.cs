@@ -25,9 +25,8 @@ public class AdditionalPlayerChecker : MonoBehaviour
     {
         if (collision.gameObject.CompareTag("Player") && collision.gameObject != ParentObject)
         {
-            bool res = collision.GetComponent<PlayerMove>().shootLaser.KillThisPlayer();
             // Only counted when KillThisPlayer reports a kill; the scorecard may be absent.
-            if (res)
+            if (collision.GetComponent<PlayerMove>().shootLaser.KillThisPlayer())
             {
                 if (ScoreCardController.Instance != null)
                 {

@@ -34,9 +34,7 @@ public class AudioController : MonoBehaviour
         // (Sounds)i.
         for (int i = 0; i < AllSounds.Length; i++)
         {
-            AudioSource Source = AllSounds[i];
-            Sounds soundName = (Sounds)i;
-            SoundList.Add(soundName, Source);
+            SoundList.Add((Sounds)i, AllSounds[i]);
         }
     }
     private void PlayStartingSong()

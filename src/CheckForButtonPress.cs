@@ -126,7 +126,7 @@ public class CheckForButtonPress : MonoBehaviour
 
             if (Input.inputString != string.Empty && enabled)
             {
-                KeyCode k = (KeyCode)System.Convert.ToInt32(char.ToLowerInvariant(Input.inputString.ToCharArray()[0]));
+                KeyCode k = (KeyCode)char.ToLowerInvariant(Input.inputString[0]);
                 try
                 {
                     // GetKey throws for an invalid key code. The key is then refused and listening

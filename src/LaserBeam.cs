@@ -83,7 +83,7 @@ public class LaserBeam
         audioSource.playOnAwake = false;
         audioSource.loop = true;
         audioSource.Play();
-        PlayerKiller[ID].AddComponent<LoopSoundPlayer>().LaserSound = audioSource;
+        PlayerKiller[0].AddComponent<LoopSoundPlayer>().LaserSound = audioSource;
 
 
 
@@ -220,11 +220,8 @@ public class LaserBeam
             DisableUnusedParticles();
         }
     }
-    void CheckHit(RaycastHit2D hitInfo, Vector2 direction, Vector2 RealPos)
+    void CheckHit(RaycastHit2D hitInfo, Vector2 direction, Vector2 pos)
     {
-
-   
-       Vector2 pos = RealPos;
 
         // Extends the segment half a beam width past the hit point so it overlaps the mirror. For
         // example, width 0.2 adds 0.1.
@@ -373,7 +370,7 @@ public class LaserBeam
             transform = ParticleCon.transform;
         }
 
-        GameObject o = Object.Instantiate(ParticleController.Instance.LaserParticles[type], transform.transform);
+        GameObject o = Object.Instantiate(ParticleController.Instance.LaserParticles[type], transform);
 
         o.transform.position = Pos;
 
@@ -414,7 +411,7 @@ public class LaserBeam
             EndParticleEffect.transform.position = Pos;
 
             // Rotates the end particle to face back along dir, offset by -33.75 degrees.
-            float ang = Vector2.SignedAngle(Vector2.left, dir) + -33.75f;
+            float ang = Vector2.SignedAngle(Vector2.left, dir) - 33.75f;
 
             EndParticleEffect.transform.eulerAngles = Vector3.forward * ang;
         }

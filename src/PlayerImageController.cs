@@ -67,7 +67,7 @@ public class PlayerImageController : MonoBehaviour
         SecondLaser.SetActive(DoubleLaserPowerupActive);
         Arrow.SetActive(DoubleLaserPowerupActive);
 
-        if ((ShieldPowerupActive | DoubleLaserPowerupActive) == true)
+        if (ShieldPowerupActive || DoubleLaserPowerupActive)
         {
             PlayerParticle.Play();
         }

@@ -22,7 +22,7 @@ public class PlayerMove : MonoBehaviour
     {
         // The step scales with frame time and MovementDelay and is added to the current velocity,
         // so repeated calls build up speed.
-        Vector2 v = new Vector2(CurrentDirection.x, CurrentDirection.y) * MovementSpeed * Time.deltaTime * MovementDelay;
+        Vector2 v = CurrentDirection * MovementSpeed * Time.deltaTime * MovementDelay;
         rb.velocity += v;
     }
     public void Rotate()
