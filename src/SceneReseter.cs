@@ -28,7 +28,7 @@ public class SceneReseter : MonoBehaviour
 
     IEnumerator DelayedOnePlayerRemainingCheck()
     {
-        //there might be 2 players at the end of the frame as laser might have exactly the same time as contaact with rectangle.
+        //there might be 2 players at the end of the frame as laser might have exactly the same time as contact with rectangle.
         //But if the lasers were 10ms apart, it should be fine
         yield return waitForEndOfFrame;
         IEnumerable<GameObject> playersAlive = AllPlayers.Where(player => player.activeInHierarchy);

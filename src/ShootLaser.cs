@@ -86,8 +86,8 @@ public class ShootLaser : MonoBehaviour {
 
 
 	public bool KillThisPlayer() {
-		// A shield counts only while Time.time is strictly past nothing: at exactly
-		// ShieldActiveUntil the hit is still blocked.
+		// A hit kills only once Time.time is strictly past ShieldActiveUntil: at exactly
+		// ShieldActiveUntil it is still blocked.
 		if (Time.time > ShieldActiveUntil) {
 			if (cameraShake != null) {
 				cameraShake.Shake(0.5f, 5.0f);
